@@ -117,12 +117,12 @@ public class MenuControl : MonoBehaviour
             {
                 // Scrolls so about six levels before the highest won one are in view. For example,
                 // 16 won out of 50 gives ax 0.2 and scroll value 0.8. Below 6 won, ax is negative
-                // and is forced to 1, giving value 0. With MaxLevel 0 the loop never runs, so
-                // there is no division by zero.
+                // and is forced to 0, giving value 1, the top of the list; above 1 it gives value 0.
+                // With MaxLevel 0 the loop never runs, so there is no division by zero.
                 float ax = (float)(MaxLevelWin-6) / MaxLevel;
                 if (ax < 0 || ax > 1)
                 {
-                    ax = 1;
+                    ax = ax < 0 ? 0 : 1;
 
                 }
                 float AXuLy = 1-ax;
@@ -160,9 +160,8 @@ public class MenuControl : MonoBehaviour
     }
     public void ToGetKey()
     {
-        // Adds three keys per rewarded ad. GetInt without a default reads an unset key as 0 here,
-        // while GetKeyHelp shows 3.
-        PlayerPrefs.SetInt(KeySave.KeyHelp, PlayerPrefs.GetInt(KeySave.KeyHelp) + 3);
+        // Adds three keys per rewarded ad, counting from the same default of 3 that GetKeyHelp shows.
+        PlayerPrefs.SetInt(KeySave.KeyHelp, PlayerPrefs.GetInt(KeySave.KeyHelp, 3) + 3);
         int Keytemp = PlayerPrefs.GetInt(KeySave.KeyHelp);
         txtKey.text = "" + Keytemp;
     }

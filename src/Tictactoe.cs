@@ -37,6 +37,7 @@ public class Tictactoe : MonoBehaviour
             // ignores depth, as an orthographic one does.
             Vector2 m_position = Camera.main.ScreenToWorldPoint(new Vector2(Input.mousePosition.x, Input.mousePosition.y));
 
+            _isSpawn = false;
             SpanwO(m_position);
             // The computer answers only when the tap actually placed an O.
             if (_isSpawn)
