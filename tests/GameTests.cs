@@ -179,7 +179,7 @@ public class GameTests
     {
         scene.Run($"touch {At(7)} {At(6)}");
         Assert.Equal("....X.OO.", scene.Cells());
-        scene.Run("tap 100 100");
+        Tap(7);
         Assert.Equal("....X.OO.", scene.Cells());
     }
 
