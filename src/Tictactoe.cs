@@ -35,10 +35,10 @@ public class Tictactoe : MonoBehaviour
         {
             // Only x and y are kept. With z at 0 this is the tapped point only while the camera
             // ignores depth, as an orthographic one does.
-            Vector2 m_position = Camera.main.ScreenToWorldPoint(new Vector2(Input.mousePosition.x, Input.mousePosition.y));
+            Vector2 tapPosition = Camera.main.ScreenToWorldPoint(new Vector2(Input.mousePosition.x, Input.mousePosition.y));
 
             _isSpawn = false;
-            SpanwO(m_position);
+            SpawnO(tapPosition);
             // The computer answers only when the tap actually placed an O.
             if (_isSpawn)
             {
@@ -59,15 +59,15 @@ public class Tictactoe : MonoBehaviour
             if(Vector2.Distance(GroupSameTimeClick[0].transform.position,TouchPos1) <0.5f && Vector2.Distance(GroupSameTimeClick[1].transform.position, TouchPos2) < 0.5f ||
                 Vector2.Distance(GroupSameTimeClick[0].transform.position, TouchPos2) < 0.5f && Vector2.Distance(GroupSameTimeClick[1].transform.position, TouchPos1) < 0.5f)
             {
-                SpanwO(GroupSameTimeClick[0].transform.position);
-                SpanwO(GroupSameTimeClick[1].transform.position);
+                SpawnO(GroupSameTimeClick[0].transform.position);
+                SpawnO(GroupSameTimeClick[1].transform.position);
                 CheckColAndLine();
             }
             if (Vector2.Distance(GroupSameTimeClick[2].transform.position, TouchPos1) < 0.5f && Vector2.Distance(GroupSameTimeClick[3].transform.position, TouchPos2) < 0.5f ||
                 Vector2.Distance(GroupSameTimeClick[2].transform.position, TouchPos2) < 0.5f && Vector2.Distance(GroupSameTimeClick[3].transform.position, TouchPos1) < 0.5f)
             {
-                SpanwO(GroupSameTimeClick[2].transform.position);
-                SpanwO(GroupSameTimeClick[3].transform.position);
+                SpawnO(GroupSameTimeClick[2].transform.position);
+                SpawnO(GroupSameTimeClick[3].transform.position);
                 CheckColAndLine();
             }
         }
@@ -134,7 +134,7 @@ public class Tictactoe : MonoBehaviour
         }
     }
 
-    void SpanwO(Vector2 pos)
+    void SpawnO(Vector2 pos)
     {
         for (int row = 0; row < 3; row++)
         {
