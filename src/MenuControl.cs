@@ -116,18 +116,19 @@ public class MenuControl : MonoBehaviour
             if (i == MaxLevel - 1)
             {
                 // Scrolls so about six levels before the highest won one are in view. For example,
-                // 16 won out of 50 gives ax 0.2 and scroll value 0.8. Below 6 won, ax is negative
-                // and is forced to 0, giving value 1, the top of the list; above 1 it gives value 0.
+                // 16 won out of 50 gives ratio 0.2 and scroll value 0.8. Below 6 won, ratio is
+                // negative and is forced to 0, giving value 1, the top of the list; above 1 it gives
+                // value 0.
                 // With MaxLevel 0 the loop never runs, so there is no division by zero.
-                float ax = (float)(MaxLevelWin-6) / MaxLevel;
-                if (ax < 0 || ax > 1)
+                float ratio = (float)(MaxLevelWin-6) / MaxLevel;
+                if (ratio < 0 || ratio > 1)
                 {
-                    ax = ax < 0 ? 0 : 1;
+                    ratio = ratio < 0 ? 0 : 1;
 
                 }
-                float AXuLy = 1-ax;
-                scrollVertical.value = AXuLy;
-                Debug.Log("LevelWin:"+MaxLevelWin + "maxlevel:" + MaxLevel + "temp:" + ax + " VL :"+ AXuLy);
+                float scrollValue = 1-ratio;
+                scrollVertical.value = scrollValue;
+                Debug.Log("LevelWin:"+MaxLevelWin + "maxlevel:" + MaxLevel + "temp:" + ratio + " VL :"+ scrollValue);
             }
         }
     }
@@ -145,8 +146,7 @@ public class MenuControl : MonoBehaviour
 
     public void GetKeyHelp()
     {
-        int Keytemp = PlayerPrefs.GetInt(KeySave.KeyHelp, 3);
-        txtKey.text = "" + Keytemp;
+        txtKey.text = "" + PlayerPrefs.GetInt(KeySave.KeyHelp, 3);
     }
 
     public void GetKey()
@@ -162,7 +162,6 @@ public class MenuControl : MonoBehaviour
     {
         // Adds three keys per rewarded ad, counting from the same default of 3 that GetKeyHelp shows.
         PlayerPrefs.SetInt(KeySave.KeyHelp, PlayerPrefs.GetInt(KeySave.KeyHelp, 3) + 3);
-        int Keytemp = PlayerPrefs.GetInt(KeySave.KeyHelp);
-        txtKey.text = "" + Keytemp;
+        txtKey.text = "" + PlayerPrefs.GetInt(KeySave.KeyHelp);
     }
 }
